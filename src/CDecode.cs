@@ -94,7 +94,6 @@ namespace secure
 				bufferOut = new MemoryStream();
 
 				fileOut.SetLength(0);
-				bufferOut.SetLength(fileIn.Length);
 				totalLength = (long)fileIn.Length;
 
 				//Set the crypto key and IV.
@@ -229,7 +228,6 @@ namespace secure
 				fileIn = new FileStream(filePath,FileMode.Open,FileAccess.Read);
 				bufferOut = new MemoryStream();
 
-				bufferOut.SetLength(fileIn.Length);
 				totalLength = (long)fileIn.Length;
 
 
@@ -351,7 +349,6 @@ namespace secure
 				bufferIn = memoryStream;
 				bufferOut = new MemoryStream();
 
-				bufferOut.SetLength(memoryStream.Length);
 				fileOut = new FileStream(outputFileName,FileMode.OpenOrCreate, FileAccess.Write);
 				fileOut.SetLength(0);
 				totalLength = (long)bufferIn.Length;
@@ -479,7 +476,7 @@ namespace secure
 				//Set the crypto key and IV.
 				cryptoService.Key = key;
 				cryptoService.IV  = IV;
-				bufferOut.SetLength(totalLength);
+				bufferOut.SetLength(0);
 				cryptoStream = new CryptoStream(bufferOut, cryptoService.CreateDecryptor(), CryptoStreamMode.Write);
 				while(rdlen < totalLength)
 				{
@@ -591,7 +588,6 @@ namespace secure
 				
 				bufferIn = new MemoryStream(byteIn);
 				bufferOut = new MemoryStream();
-				bufferOut.SetLength(bufferIn.Length);
 				cryptoStream = new CryptoStream(bufferOut, cryptoService.CreateDecryptor(), CryptoStreamMode.Write);
 				while(rdlen < totalLength)
 				{
@@ -709,7 +705,6 @@ namespace secure
 				cryptoService.IV  = IV;
 				
 				bufferOut = new MemoryStream();
-				bufferOut.SetLength(fileIn.Length);
 				cryptoStream = new CryptoStream(bufferOut, cryptoService.CreateDecryptor(), CryptoStreamMode.Write);
 				while(rdlen < totalLength)
 				{

@@ -79,7 +79,7 @@ namespace secure
 					FileAccess.Read );
 
 				fileOut = new FileStream( outputFileName, 
-					FileMode.Truncate, 
+					FileMode.OpenOrCreate, 
 					FileAccess.Write );
 
 				fileOut.SetLength( 0 );
@@ -173,7 +173,7 @@ namespace secure
 
 				totalLen = fileIn.Length + CSecureConstants.UTF8_BOM_SIZE;
 
-				bufferOut.SetLength( totalLen + CSecureConstants.UTF8_BOM_SIZE );
+				bufferOut.SetLength( totalLen );
 
 				cryptoService.Key = key;
 				cryptoService.IV = IV;
@@ -257,7 +257,7 @@ namespace secure
 				rdlen = length = 0;
 
 				fileOut = new FileStream( outputFileName, 
-					FileMode.Truncate, 
+					FileMode.OpenOrCreate, 
 					FileAccess.Write );
 
 				fileOut.SetLength( 0 );
