@@ -114,7 +114,7 @@ namespace secure
 
 				byteIn = bufferOut.ToArray();
 
-				switch(byteIn[0])
+				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
 					case 0xEF:
 						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
@@ -171,6 +171,10 @@ namespace secure
 			}
 			catch(Common c_exception)
 			{
+				if(fileOut!=null)
+				{
+					fileOut.Close();
+				}
 				throw c_exception;
 			}
 			catch(Exception p_exception)
@@ -246,7 +250,7 @@ namespace secure
 	
 				byteIn = bufferOut.ToArray();
 
-				switch(byteIn[0])
+				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
 					case 0xEF:
 						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
@@ -303,6 +307,10 @@ namespace secure
 			}
 			catch(Common c_exception)
 			{
+				if(fileIn!=null)
+				{
+					fileIn.Close();
+				}
 				throw c_exception;
 			}
 			catch(Exception p_exception)
@@ -347,6 +355,7 @@ namespace secure
 
 				rdlen = 0;length=0;
 				bufferIn = memoryStream;
+				bufferIn.Position = 0;
 				bufferOut = new MemoryStream();
 
 				fileOut = new FileStream(outputFileName,FileMode.OpenOrCreate, FileAccess.Write);
@@ -367,7 +376,7 @@ namespace secure
 				cryptoStream.FlushFinalBlock();
 	
 				byteIn = bufferOut.ToArray();
-				switch(byteIn[0])
+				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
 					case 0xEF:
 						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
@@ -425,6 +434,10 @@ namespace secure
 			}
 			catch(Common c_exception)
 			{
+				if(fileOut!=null)
+				{
+					fileOut.Close();
+				}
 				throw c_exception;
 			}
 			catch(Exception p_exception)
@@ -458,7 +471,7 @@ namespace secure
 		{
 			try
 			{
-				if(memoryStreamIn == null||
+				if(memoryStreamIn == null||memoryStreamOut == null||
 					 cryptoService == null||key == null||IV == null)
 				{
 					// 2388 : Input Parameter is Null
@@ -470,6 +483,7 @@ namespace secure
 				rdlen = 0;
 				length=0;
 				bufferIn = memoryStreamIn;
+				bufferIn.Position = 0;
 				bufferOut = memoryStreamOut;
 				totalLength = (long)bufferIn.Length;
 
@@ -487,7 +501,7 @@ namespace secure
 				cryptoStream.FlushFinalBlock();
 	
 				byteIn = bufferOut.ToArray();
-				switch(byteIn[0])
+				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
 					case 0xEF:
 						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
@@ -597,7 +611,7 @@ namespace secure
 				}
 				cryptoStream.FlushFinalBlock();
 				byteIn = bufferOut.ToArray();
-				switch(byteIn[0])
+				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
 					case 0xEF:
 						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
@@ -716,7 +730,7 @@ namespace secure
 
 				byteIn = bufferOut.ToArray();
 
-				switch(byteIn[0])
+				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
 					case 0xEF:
 						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
@@ -779,6 +793,10 @@ namespace secure
 			}
 			catch(Common c_exception)
 			{
+				if(fileIn!=null)
+				{
+					fileIn.Close();
+				}
 				throw c_exception;
 			}
 			catch(Exception p_exception)

@@ -536,7 +536,7 @@ namespace secure
 				fileIn.Close();
 				cryptoStream.FlushFinalBlock();
 				bOut.Position = 0;
-				buffer = new StreamReader( bOut ).ReadToEnd();
+				buffer = Convert.ToBase64String( bOut.ToArray( ) );
 			}
 			catch( CCustomException ce )
 			{

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 using custom_exception;
 using secure;
 using Xunit;
@@ -105,17 +106,22 @@ namespace secure.tests
 		{
 			secure.EncryptFile( PathOf( "plain", plain ), PathOf( "cipher" ), key, IV );
 			secure.DecryptFile( PathOf( "cipher" ), PathOf( "out" ), key, IV );
+			secure.EncryptFile( PathOf( "empty", new byte[ 0 ] ), PathOf( "emptyCipher" ), key, IV );
+			secure.DecryptFile( PathOf( "emptyCipher" ), PathOf( "emptyOut" ), key, IV );
 
 			Assert.Equal( plain, File.ReadAllBytes( PathOf( "out" ) ) );
+			Assert.Empty( File.ReadAllBytes( PathOf( "emptyOut" ) ) );
 		}
 
-		[Fact]
-		public void FileToStreamThenStreamToFile( )
+		/// <summary>
+		/// the cipher stream is left at its end, where the encryption put it
+		/// </summary>
+		[Fact( Timeout = 10000 )]
+		public async Task FileToStreamThenStreamToFile( )
 		{
 			MemoryStream cipher = new MemoryStream( );
 			secure.EncryptFile( PathOf( "plain", plain ), ref cipher, key, IV );
-			cipher.Position = 0;
-			secure.DecryptFile( cipher, PathOf( "out" ), key, IV );
+			await Task.Run( ( ) => secure.DecryptFile( cipher, PathOf( "out" ), key, IV ) );
 
 			Assert.Equal( plain, File.ReadAllBytes( PathOf( "out" ) ) );
 		}
@@ -130,14 +136,13 @@ namespace secure.tests
 			Assert.Equal( plain, result.ToArray( ) );
 		}
 
-		[Fact]
-		public void StreamToStreamAndBack( )
+		[Fact( Timeout = 10000 )]
+		public async Task StreamToStreamAndBack( )
 		{
 			MemoryStream cipher = new MemoryStream( );
 			MemoryStream result = new MemoryStream( );
 			secure.EncryptFile( new MemoryStream( plain ), ref cipher, key, IV );
-			cipher.Position = 0;
-			secure.DecryptFile( cipher, ref result, key, IV );
+			await Task.Run( ( ) => secure.DecryptFile( cipher, ref result, key, IV ) );
 
 			Assert.Equal( plain, result.ToArray( ) );
 		}
@@ -175,14 +180,14 @@ namespace secure.tests
 		}
 
 		[Fact]
-		public void EncryptsAFileToTheCiphertextReadAsText( )
+		public void EncryptsAFileToABase64StringThatDecryptsBack( )
 		{
-			byte[] cipher = new byte[ 0 ];
 			string buffer = String.Empty;
-			secure.EncryptFile( plain, ref cipher, key, IV );
+			byte[] result = new byte[ 0 ];
 			secure.EncryptFile( PathOf( "plain", plain ), ref buffer, key, IV );
+			secure.DecryptFile( Convert.FromBase64String( buffer ), ref result, key, IV );
 
-			Assert.Equal( new StreamReader( new MemoryStream( cipher ) ).ReadToEnd( ), buffer );
+			Assert.Equal( plain, result );
 		}
 
 		#endregion
