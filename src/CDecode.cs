@@ -94,7 +94,7 @@ namespace secure
 				bufferOut = new MemoryStream();
 
 				fileOut.SetLength(0);
-				totalLength = (long)fileIn.Length;
+				totalLength = fileIn.Length;
 
 				//Set the crypto key and IV.
 				cryptoService.Key = key;
@@ -232,7 +232,7 @@ namespace secure
 				fileIn = new FileStream(filePath,FileMode.Open,FileAccess.Read);
 				bufferOut = new MemoryStream();
 
-				totalLength = (long)fileIn.Length;
+				totalLength = fileIn.Length;
 
 
 				//Set the crypto key and IV.
@@ -360,7 +360,7 @@ namespace secure
 
 				fileOut = new FileStream(outputFileName,FileMode.OpenOrCreate, FileAccess.Write);
 				fileOut.SetLength(0);
-				totalLength = (long)bufferIn.Length;
+				totalLength = bufferIn.Length;
 
 				//Set the crypto key and IV.
 				cryptoService.Key = key;
@@ -485,7 +485,7 @@ namespace secure
 				bufferIn = memoryStreamIn;
 				bufferIn.Position = 0;
 				bufferOut = memoryStreamOut;
-				totalLength = (long)bufferIn.Length;
+				totalLength = bufferIn.Length;
 
 				//Set the crypto key and IV.
 				cryptoService.Key = key;
@@ -594,7 +594,7 @@ namespace secure
 				}
 
 				rdlen = 0;length=0;
-				totalLength = (long)byteIn.Length;
+				totalLength = byteIn.Length;
 
 				//Set the crypto key and IV.
 				cryptoService.Key = key;
@@ -712,7 +712,7 @@ namespace secure
 				rdlen=0;
 				length=0;
 				fileIn = new FileStream(filename, FileMode.Open, FileAccess.Read);
-				totalLength = (long)fileIn.Length;
+				totalLength = fileIn.Length;
 
 				//Set the crypto key and IV.
 				cryptoService.Key = key;
