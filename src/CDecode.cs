@@ -38,7 +38,7 @@ namespace secure
 			try
 			{
 				// 읽기 버퍼 초기화
-				bIn = new byte[1024];
+				bIn = new byte[CSecureConstants.READ_SIZE];
 				rdlen=0;
 			}
 			catch
@@ -104,7 +104,7 @@ namespace secure
 				while(rdlen < totalLength)
 				{
 					bIn.Initialize();
-					length = fileIn.Read(bIn, 0, 1024);
+					length = fileIn.Read(bIn, 0, CSecureConstants.READ_SIZE);
 					cryptoStream.Write(bIn, 0, length);
 					rdlen = rdlen + length;
 				}
@@ -242,7 +242,7 @@ namespace secure
 				cryptoStream = new CryptoStream(bufferOut, cryptoService.CreateDecryptor(), CryptoStreamMode.Write);
 				while(rdlen < totalLength)
 				{
-					length = fileIn.Read(bIn, 0, 1024);
+					length = fileIn.Read(bIn, 0, CSecureConstants.READ_SIZE);
 					cryptoStream.Write(bIn, 0, length);
 					rdlen = rdlen + length;
 				}
@@ -369,7 +369,7 @@ namespace secure
 				cryptoStream = new CryptoStream(bufferOut, cryptoService.CreateDecryptor(), CryptoStreamMode.Write);
 				while(rdlen < totalLength)
 				{
-					length = bufferIn.Read(bIn, 0, 1024);
+					length = bufferIn.Read(bIn, 0, CSecureConstants.READ_SIZE);
 					cryptoStream.Write(bIn, 0, length);
 					rdlen = rdlen + length;
 				}
@@ -494,7 +494,7 @@ namespace secure
 				cryptoStream = new CryptoStream(bufferOut, cryptoService.CreateDecryptor(), CryptoStreamMode.Write);
 				while(rdlen < totalLength)
 				{
-					length = bufferIn.Read(bIn, 0, 1024);
+					length = bufferIn.Read(bIn, 0, CSecureConstants.READ_SIZE);
 					cryptoStream.Write(bIn, 0, length);
 					rdlen = rdlen + length;
 				}
@@ -605,7 +605,7 @@ namespace secure
 				cryptoStream = new CryptoStream(bufferOut, cryptoService.CreateDecryptor(), CryptoStreamMode.Write);
 				while(rdlen < totalLength)
 				{
-					length = bufferIn.Read(bIn, 0, 1024);
+					length = bufferIn.Read(bIn, 0, CSecureConstants.READ_SIZE);
 					cryptoStream.Write(bIn, 0, length);
 					rdlen = rdlen + length;
 				}
@@ -722,7 +722,7 @@ namespace secure
 				cryptoStream = new CryptoStream(bufferOut, cryptoService.CreateDecryptor(), CryptoStreamMode.Write);
 				while(rdlen < totalLength)
 				{
-					length = fileIn.Read(bIn, 0, 1024);
+					length = fileIn.Read(bIn, 0, CSecureConstants.READ_SIZE);
 					cryptoStream.Write(bIn, 0, length);
 					rdlen = rdlen + length;
 				}

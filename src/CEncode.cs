@@ -202,7 +202,7 @@ namespace secure
 
 				while( rdlen < totalLen )
 				{
-					length = bufferIn.Read( bIn, CSecureConstants.ZERO, 1024 );
+					length = bufferIn.Read( bIn, CSecureConstants.ZERO, CSecureConstants.READ_SIZE );
 					cryptoStream.Write( bIn, CSecureConstants.ZERO, length );
 
 					rdlen = rdlen + length;
