@@ -116,11 +116,11 @@ namespace secure
 
 				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
-					case 0xEF:
-						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
+					case CSecureConstants.UTF8_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF8_BOM2 && byteIn[2]==CSecureConstants.UTF8_BOM3)
 						{
-							byteOut = new byte[byteIn.Length-3];
-							Buffer.BlockCopy(byteIn, 3, byteOut, 0, byteIn.Length-3);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF8_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF8_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF8_BOM_SIZE);
 							fileOut.Write(byteOut, 0, byteOut.Length);
 						}
 						else
@@ -131,11 +131,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xff:
-						if(byteIn[1] == 0xfe)
+					case CSecureConstants.UTF16_LE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_LE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							fileOut.Write(byteOut, 0, byteOut.Length);
 						}
 						else
@@ -146,11 +146,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xfe:
-						if(byteIn[1] == 0xff)
+					case CSecureConstants.UTF16_BE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_BE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							fileOut.Write(byteOut, 0, byteOut.Length);
 						}
 						else
@@ -252,11 +252,11 @@ namespace secure
 
 				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
-					case 0xEF:
-						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
+					case CSecureConstants.UTF8_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF8_BOM2 && byteIn[2]==CSecureConstants.UTF8_BOM3)
 						{
-							byteOut = new byte[byteIn.Length-3];
-							Buffer.BlockCopy(byteIn, 3, byteOut, 0, byteIn.Length-3);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF8_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF8_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF8_BOM_SIZE);
 							memoryStream = new MemoryStream(byteOut);
 						}
 						else
@@ -267,11 +267,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xff:
-						if(byteIn[1] == 0xfe)
+					case CSecureConstants.UTF16_LE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_LE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							memoryStream = new MemoryStream(byteOut);
 						}
 						else
@@ -282,11 +282,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xfe:
-						if(byteIn[1] == 0xff)
+					case CSecureConstants.UTF16_BE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_BE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							memoryStream = new MemoryStream(byteOut);
 						}
 						else
@@ -378,11 +378,11 @@ namespace secure
 				byteIn = bufferOut.ToArray();
 				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
-					case 0xEF:
-						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
+					case CSecureConstants.UTF8_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF8_BOM2 && byteIn[2]==CSecureConstants.UTF8_BOM3)
 						{
-							byteOut = new byte[byteIn.Length-3];
-							Buffer.BlockCopy(byteIn, 3, byteOut, 0, byteIn.Length-3);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF8_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF8_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF8_BOM_SIZE);
 							fileOut.Write(byteOut, 0, byteOut.Length);
 						}
 						else
@@ -393,11 +393,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xff:
-						if(byteIn[1] == 0xfe)
+					case CSecureConstants.UTF16_LE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_LE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							fileOut.Write(byteOut, 0, byteOut.Length);
 						}
 						else
@@ -408,11 +408,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xfe:
-						if(byteIn[1] == 0xff)
+					case CSecureConstants.UTF16_BE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_BE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							fileOut.Write(byteOut, 0, byteOut.Length);
 						}
 						else
@@ -503,11 +503,11 @@ namespace secure
 				byteIn = bufferOut.ToArray();
 				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
-					case 0xEF:
-						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
+					case CSecureConstants.UTF8_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF8_BOM2 && byteIn[2]==CSecureConstants.UTF8_BOM3)
 						{
-							byteOut = new byte[byteIn.Length-3];
-							Buffer.BlockCopy(byteIn, 3, byteOut, 0, byteIn.Length-3);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF8_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF8_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF8_BOM_SIZE);
 							memoryStreamOut = new MemoryStream(byteOut);
 						}
 						else
@@ -518,11 +518,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xff:
-						if(byteIn[1] == 0xfe)
+					case CSecureConstants.UTF16_LE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_LE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							memoryStreamOut = new MemoryStream(byteOut);
 						}
 						else
@@ -533,11 +533,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xfe:
-						if(byteIn[1] == 0xff)
+					case CSecureConstants.UTF16_BE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_BE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							memoryStreamOut = new MemoryStream(byteOut);
 						}
 						else
@@ -613,11 +613,11 @@ namespace secure
 				byteIn = bufferOut.ToArray();
 				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
-					case 0xEF:
-						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
+					case CSecureConstants.UTF8_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF8_BOM2 && byteIn[2]==CSecureConstants.UTF8_BOM3)
 						{
-							byteOut = new byte[byteIn.Length-3];
-							Buffer.BlockCopy(byteIn, 3, byteOut, 0, byteIn.Length-3);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF8_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF8_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF8_BOM_SIZE);
 						}
 						else
 						{
@@ -627,11 +627,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xff:
-						if(byteIn[1] == 0xfe)
+					case CSecureConstants.UTF16_LE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_LE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 						}
 						else
 						{
@@ -641,11 +641,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xfe:
-						if(byteIn[1] == 0xff)
+					case CSecureConstants.UTF16_BE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_BE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 						}
 						else
 						{
@@ -732,11 +732,11 @@ namespace secure
 
 				switch(byteIn.Length == 0 ? 0 : byteIn[0])
 				{
-					case 0xEF:
-						if(byteIn[1] == 0xBB && byteIn[2]==0xBF)
+					case CSecureConstants.UTF8_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF8_BOM2 && byteIn[2]==CSecureConstants.UTF8_BOM3)
 						{
-							byteOut = new byte[byteIn.Length-3];
-							Buffer.BlockCopy(byteIn, 3, byteOut, 0, byteIn.Length-3);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF8_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF8_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF8_BOM_SIZE);
 							bufferIn = new MemoryStream(byteIn);
 							buffer = new StreamReader(bufferIn).ReadToEnd();
 						}
@@ -748,11 +748,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xff:
-						if(byteIn[1] == 0xfe)
+					case CSecureConstants.UTF16_LE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_LE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							bufferIn = new MemoryStream(byteOut);
 							UnicodeEncoding unicodeEncoding = new UnicodeEncoding(false,false);
 							buffer = new StreamReader(bufferIn, unicodeEncoding).ReadToEnd();
@@ -765,11 +765,11 @@ namespace secure
 							throw c_exception;
 						}
 						break;
-					case 0xfe:
-						if(byteIn[1] == 0xff)
+					case CSecureConstants.UTF16_BE_BOM1:
+						if(byteIn[1] == CSecureConstants.UTF16_BE_BOM2)
 						{
-							byteOut = new byte[byteIn.Length-2];
-							Buffer.BlockCopy(byteIn, 2, byteOut, 0, byteIn.Length-2);
+							byteOut = new byte[byteIn.Length-CSecureConstants.UTF16_BOM_SIZE];
+							Buffer.BlockCopy(byteIn, CSecureConstants.UTF16_BOM_SIZE, byteOut, 0, byteIn.Length-CSecureConstants.UTF16_BOM_SIZE);
 							bufferIn = new MemoryStream(byteOut);
 							UnicodeEncoding unicodeEncoding = new UnicodeEncoding(true,false);
 							buffer = new StreamReader(bufferIn, unicodeEncoding).ReadToEnd();
