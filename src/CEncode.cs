@@ -500,8 +500,8 @@ namespace secure
 				cryptoService.Key = key;
 				cryptoService.IV = IV;
 
-				Byte[] buffer1 = new Byte[ totalLen ];
-				fileIn.Read( buffer1, 
+				Byte[] fileBuffer = new Byte[ totalLen ];
+				fileIn.Read( fileBuffer, 
 					CSecureConstants.ZERO, 
 					Convert.ToInt32( fileIn.Length ) );
 
@@ -510,7 +510,7 @@ namespace secure
 				byteIn[ 1 ] = CSecureConstants.UTF8_BOM2;
 				byteIn[ 2 ] = CSecureConstants.UTF8_BOM3;
 
-				Array.Copy( buffer1, 
+				Array.Copy( fileBuffer, 
 					CSecureConstants.ZERO, 
 					byteIn, 
 					CSecureConstants.UTF8_BOM_SIZE, 
